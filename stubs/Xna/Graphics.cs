@@ -278,8 +278,6 @@ namespace Microsoft.Xna.Framework.Graphics
 
 	public class EffectParameter
 	{
-		internal object value;
-
 		internal EffectParameter(string name)
 		{
 			Name = name;
@@ -289,48 +287,28 @@ namespace Microsoft.Xna.Framework.Graphics
 
 		public void SetValue(Matrix value)
 		{
-			this.value = value;
 		}
 
 		public void SetValue(Texture2D value)
 		{
-			this.value = value;
 		}
 	}
 
 	/// <summary>
-	/// The effect's techniques by name; an unknown name gives null.
+	/// An effect's techniques or parameters by name; an unknown name gives null.
 	/// </summary>
-	public class EffectTechniqueCollection
+	public class EffectCollection<T> where T : class
 	{
-		private readonly Dictionary<string, EffectTechnique> techniques;
+		private readonly Dictionary<string, T> items;
 
-		internal EffectTechniqueCollection(IEnumerable<EffectTechnique> techniques)
+		internal EffectCollection(IEnumerable<T> items, Func<T, string> nameOf)
 		{
-			this.techniques = techniques.ToDictionary(technique => technique.Name);
+			this.items = items.ToDictionary(nameOf);
 		}
 
-		public EffectTechnique this[string name]
+		public T this[string name]
 		{
-			get { return techniques.ContainsKey(name) ? techniques[name] : null; }
-		}
-	}
-
-	/// <summary>
-	/// The effect's parameters by name; an unknown name gives null.
-	/// </summary>
-	public class EffectParameterCollection
-	{
-		private readonly Dictionary<string, EffectParameter> parameters;
-
-		internal EffectParameterCollection(IEnumerable<EffectParameter> parameters)
-		{
-			this.parameters = parameters.ToDictionary(parameter => parameter.Name);
-		}
-
-		public EffectParameter this[string name]
-		{
-			get { return parameters.ContainsKey(name) ? parameters[name] : null; }
+			get { return items.ContainsKey(name) ? items[name] : null; }
 		}
 	}
 
@@ -338,15 +316,15 @@ namespace Microsoft.Xna.Framework.Graphics
 	{
 		internal Effect(IEnumerable<EffectTechnique> techniques, IEnumerable<EffectParameter> parameters)
 		{
-			Techniques = new EffectTechniqueCollection(techniques);
-			Parameters = new EffectParameterCollection(parameters);
+			Techniques = new EffectCollection<EffectTechnique>(techniques, technique => technique.Name);
+			Parameters = new EffectCollection<EffectParameter>(parameters, parameter => parameter.Name);
 		}
 
 		public EffectTechnique CurrentTechnique { get; set; }
 
-		public EffectTechniqueCollection Techniques { get; private set; }
+		public EffectCollection<EffectTechnique> Techniques { get; private set; }
 
-		public EffectParameterCollection Parameters { get; private set; }
+		public EffectCollection<EffectParameter> Parameters { get; private set; }
 
 		public void Begin()
 		{
