@@ -43,15 +43,18 @@ namespace XWing
 
 		/// <summary>
 		/// Reads the default value of the HTML-file open command and returns the text between its
-		/// first pair of double quotes; a command of "\"C:\b.exe\" \"%1\"" yields C:\b.exe, so the
-		/// command must begin with a quoted path.
+		/// first pair of double quotes; a command of "\"C:\b.exe\" \"%1\"" yields C:\b.exe. Without the
+		/// key, its default value or a quoted path in it, there is no browser path and null is returned.
 		/// </summary>
 		private string getDefaultBrowserPath()
 		{
-			RegistryKey browser = Registry.ClassesRoot.OpenSubKey("htmlfile\\shell\\open\\command", false);
-			string commandLine = (string) browser.GetValue(null, null);
-			string defaultBrowserPath = commandLine.Split(new char[] { '\"' })[1];
-			return defaultBrowserPath;
+			using (RegistryKey browser = Registry.ClassesRoot.OpenSubKey("htmlfile\\shell\\open\\command", false))
+			{
+				string commandLine = browser == null ? null : (string) browser.GetValue(null, null);
+				string[] commandParts = (commandLine ?? "").Split(new char[] { '\"' });
+				string defaultBrowserPath = commandParts.Length > 1 ? commandParts[1] : null;
+				return defaultBrowserPath;
+			}
 		}
 
 		/// <summary>
@@ -271,7 +274,9 @@ namespace XWing
 			// The link's visible text is the address that is opened, so editing the text changes
 			// the destination.
 			string targetUrl = (sender as LinkLabel).Text;
-			Process.Start(getDefaultBrowserPath(), targetUrl);
+			string defaultBrowserPath = getDefaultBrowserPath();
+			if (defaultBrowserPath != null)
+				Process.Start(defaultBrowserPath, targetUrl);
 		}
 	}
 

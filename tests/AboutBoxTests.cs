@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using Microsoft.Win32;
 using Xunit;
 using Timer = System.Windows.Forms.Timer;
 
@@ -16,6 +17,13 @@ namespace XWing.Tests
 		private static T Find<T>(Form form, string name) where T : Control
 		{
 			return (T)form.Controls.Find(name, true).Single();
+		}
+
+		private static void ClickLink(SettingsForm about)
+		{
+			LinkLabel link = Find<LinkLabel>(about, "homepageLink");
+			typeof(LinkLabel).GetMethod("OnLinkClicked", BindingFlags.NonPublic | BindingFlags.Instance)
+				.Invoke(link, new object[] { new LinkLabelLinkClickedEventArgs(link.Links[0]) });
 		}
 
 		[Theory]
@@ -52,9 +60,7 @@ namespace XWing.Tests
 			using (SettingsForm about = new SettingsForm())
 			{
 				about.Show();
-				LinkLabel link = Find<LinkLabel>(about, "homepageLink");
-				typeof(LinkLabel).GetMethod("OnLinkClicked", BindingFlags.NonPublic | BindingFlags.Instance)
-					.Invoke(link, new object[] { new LinkLabelLinkClickedEventArgs(link.Links[0]) });
+				ClickLink(about);
 
 				for (int tries = 0; tries < 50 && !File.Exists(visits); tries++)
 				{
@@ -62,6 +68,39 @@ namespace XWing.Tests
 				}
 				Assert.Equal("http://www.screensavers.example\n", File.ReadAllText(visits));
 				Assert.True(about.Visible);
+			}
+		}
+
+		[Theory]
+		[InlineData(false, null)]
+		[InlineData(true, null)]
+		[InlineData(true, "browser %1")]
+		public void WithoutAQuotedBrowserCommandTheLinkOpensNothingAndTheBoxStays(bool keyExists, string command)
+		{
+			const string commandKey = @"htmlfile\shell\open\command";
+			Registry.ClassesRoot.DeleteSubKeyTree(commandKey, false);
+			try
+			{
+				if (keyExists)
+				{
+					using (RegistryKey key = Registry.ClassesRoot.CreateSubKey(commandKey))
+					{
+						if (command != null)
+						{
+							key.SetValue(null, command);
+						}
+					}
+				}
+				using (SettingsForm about = new SettingsForm())
+				{
+					about.Show();
+					ClickLink(about);
+					Assert.True(about.Visible);
+				}
+			}
+			finally
+			{
+				Registry.ClassesRoot.DeleteSubKeyTree(commandKey, false);
 			}
 		}
 	}
