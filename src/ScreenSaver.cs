@@ -98,14 +98,14 @@ namespace XWing
 
 			if (this.isPreview)
 			{
-				int windowLong = SetWindowLong(this.Window.Handle, -16, 0);
+				SetWindowLong(this.Window.Handle, -16, 0);
 			}
 
 			if (!graphics.IsFullScreen)
 			{
 				graphics.PreferredBackBufferWidth = width;
 				graphics.PreferredBackBufferHeight = height;
-				int swp = SetWindowPos(this.Window.Handle, (IntPtr)0, 0, 0, width, height, 64);
+				SetWindowPos(this.Window.Handle, (IntPtr)0, 0, 0, width, height, 64);
 			}
 
 			effects = Content.Load<Effect>("effects");
